@@ -1,0 +1,131 @@
+using UnityEngine;
+
+public class Portero : MonoBehaviour
+{
+    private float tiempoDeAnimacion;
+
+    public enum estado
+    {
+        Quieto,
+        LanzarseDerechaBajo,
+        LanzarseDerechaAlto,
+        LanzarseIzquierdaBajo,
+        LanzarseIzquierdaAlto,
+        ParadaFrontal,
+        EstadoNulo = 999
+    };
+
+    public int estadoActual;
+    public AnimationClip[] animaciones = new AnimationClip[6];
+
+    // Use this for initialization
+    private void Start()
+    {
+        estadoActual = (int) estado.Quieto;
+
+        animation.Stop();
+        animation.AddClip(animaciones[0], "animacionQuieto");
+        animation.AddClip(animaciones[1], "animacionLanzarseDerechaBajo");
+        animation.AddClip(animaciones[2], "animacionLanzarseDerechaAlto");
+        animation.AddClip(animaciones[3], "animacionLanzarseIzquierdaBajo");
+        animation.AddClip(animaciones[4], "animacionLanzarseIzquierdaAlto");
+        animation.AddClip(animaciones[5], "animacionParadaFrontal");
+    }
+
+    // Update is called once per frame
+    private void Update()
+    {
+        ActualizarAnimaciones();
+
+        if (!animation.isPlaying)
+        {
+            tiempoDeAnimacion += 1f*Time.deltaTime;
+
+            if (tiempoDeAnimacion >= 0.5f)
+                estadoActual = (int) estado.Quieto;
+        }
+        else
+        {
+            tiempoDeAnimacion = 0;
+        }
+    }
+
+    public void LanzarPortero(int direccion, int lejania, int altura)
+    {
+        var nuevaPos = 0f;
+
+        if (lejania == 1)
+            nuevaPos = 1.136714f;
+        else if (lejania == 2)
+            nuevaPos = 2.240015f;
+
+        if (direccion == 1)
+            nuevaPos = -nuevaPos;
+
+        gameObject.transform.position = new Vector3(nuevaPos, transform.position.y, transform.position.z);
+
+        if (lejania == 0)
+        {
+            estadoActual = (int) estado.ParadaFrontal;
+        }
+        else if (lejania == 1 || lejania == 2)
+        {
+            if (altura == 0)
+            {
+                if (direccion == 0)
+                    estadoActual = (int) estado.LanzarseIzquierdaBajo;
+                else if (direccion == 1)
+                    estadoActual = (int) estado.LanzarseDerechaBajo;
+            }
+            else if (lejania == 1 || lejania == 2)
+            {
+                if (altura == 1)
+                {
+                    if (direccion == 0)
+                        estadoActual = (int) estado.LanzarseIzquierdaAlto;
+                    else if (direccion == 1)
+                        estadoActual = (int) estado.LanzarseDerechaAlto;
+                }
+            }
+        }
+    }
+
+    private void ActualizarAnimaciones()
+    {
+        if (estadoActual == 0)
+        {
+            animation.Play("animacionQuieto");
+            animation.wrapMode = WrapMode.Loop;
+        }
+        else if (estadoActual == 1)
+        {
+            animation.Play("animacionLanzarseDerechaBajo");
+            animation.wrapMode = WrapMode.Once;
+            estadoActual = (int) estado.EstadoNulo;
+        }
+        else if (estadoActual == 2)
+        {
+            animation.Play("animacionLanzarseDerechaAlto");
+            animation.wrapMode = WrapMode.Once;
+            estadoActual = (int) estado.EstadoNulo;
+        }
+        else if (estadoActual == 3)
+        {
+            animation.Play("animacionLanzarseIzquierdaBajo");
+            animation.wrapMode = WrapMode.Once;
+            estadoActual = (int) estado.EstadoNulo;
+        }
+        else if (estadoActual == 4)
+        {
+            animation.Play("animacionLanzarseIzquierdaAlto");
+            animation.wrapMode = WrapMode.Once;
+            estadoActual = (int) estado.EstadoNulo;
+        }
+        else if (estadoActual == 5)
+        {
+            animation.Play("animacionParadaFrontal");
+            animation.wrapMode = WrapMode.Once;
+            estadoActual = (int) estado.EstadoNulo;
+        }
+    }
+}
