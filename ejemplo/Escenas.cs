@@ -4,12 +4,17 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 
 public static class Escenas
 {
+    // Milliseconds that each frame lasts; the tests run frames at once.
+    public static int duracionCuadro;
+
     public static void Main()
     {
+        duracionCuadro = (int) (Time.deltaTime * 1000);
         PlayerPrefs.path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".waterpolo-prefs.json");
         Cargar();
         Console.WriteLine(Linea());
@@ -28,8 +33,8 @@ public static class Escenas
         Engine.levels.Add(("MenuRanking", () => { }));
         Application.quit = false;
         Application.LoadLevel("MenuNick");
-        Engine.Frame();
-        Engine.Frame();
+        Cuadro();
+        Cuadro();
     }
 
     static void EscenaJuego()
@@ -74,11 +79,11 @@ public static class Escenas
         {
             case "escribir":
                 GUI.typed = orden.Substring(Math.Min(orden.Length, 9));
-                Engine.Frame();
+                Cuadro();
                 break;
             case "tocar":
                 GUI.click = new Vector2(Numero(partes[1]), Numero(partes[2]));
-                Engine.Frame();
+                Cuadro();
                 break;
             case "deslizar":
                 float x1 = Numero(partes[1]), y1 = Numero(partes[2]), x2 = Numero(partes[3]), y2 = Numero(partes[4]);
@@ -89,15 +94,21 @@ public static class Escenas
                 break;
             case "choque":
                 GameObject.Find("Balon(Clone)").SendMessage("OnTriggerEnter", GameObject.Find(partes[1]).GetComponent<Collider>());
-                Engine.Frame();
+                Cuadro();
                 break;
             case "esperar":
                 for (var i = 0; i < Math.Round(Numero(partes[1]) / Time.deltaTime); i++)
-                    Engine.Frame();
+                    Cuadro();
                 break;
         }
-        Engine.Frame();
+        Cuadro();
         return Linea();
+    }
+
+    static void Cuadro()
+    {
+        Engine.Frame();
+        Thread.Sleep(duracionCuadro);
     }
 
     static float Numero(string texto) => float.Parse(texto, CultureInfo.InvariantCulture);
@@ -105,7 +116,7 @@ public static class Escenas
     static void Tocar(TouchPhase fase, float x, float y)
     {
         Input.touches = new[] { new Touch { phase = fase, position = new Vector2(x, y) } };
-        Engine.Frame();
+        Cuadro();
         Input.touches = new Touch[0];
     }
 
