@@ -187,4 +187,33 @@ public class JuegoTests : IDisposable
         Assert.Contains("fondoGameOver \"50\" \"50\"", Escenas.Linea());
         Assert.StartsWith("MenuPrincipal:", Jugar("tocar 400 1000"));
     }
+
+    [Fact]
+    public void AlAcabarMandaNickPuntuacionEIdAlRankingYGuardaSuRespuesta()
+    {
+        using var ranking = new HttpListener();
+        ranking.Prefixes.Add("http://*:" + puertoRanking + "/");
+        ranking.Start();
+        var peticion = ranking.GetContextAsync().ContinueWith(t =>
+        {
+            t.Result.Response.OutputStream.Write("7"u8);
+            t.Result.Response.Close();
+            return t.Result.Request;
+        });
+        AlJuego();
+        Balon("PorteriaGol10");
+        for (var i = 0; i < 5; i++)
+            Balon();
+        Assert.True(peticion.Wait(10000));
+        var consulta = peticion.Result.QueryString;
+        Assert.EndsWith("/waterpolo.php", peticion.Result.Url.AbsolutePath);
+        Assert.Equal(new[] { "Ana", "10", SystemInfo.deviceUniqueIdentifier },
+            new[] { consulta["nombreJugador"], consulta["puntuacionJugador"], consulta["idUnico"] });
+        for (var i = 0; i < 100 && Arbitro.textoRank == null; i++)
+        {
+            Thread.Sleep(10);
+            Engine.Frame();
+        }
+        Assert.Equal("7", Arbitro.textoRank);
+    }
 }
