@@ -122,6 +122,16 @@ public class JuegoTests : IDisposable
     }
 
     [Fact]
+    public void ArrastrarDeLadoTrasElDisparoDaEfectoAlBalon()
+    {
+        AlJuego();
+        Jugar(Disparo);
+        var fuerza = Fuerza;
+        Jugar("deslizar 400 600 700 600");
+        Assert.True(Fuerza.x > fuerza.x + 50);
+    }
+
+    [Fact]
     public void ElDisparoSubeConLaAlturaGiraHastaSuLimiteYNoSaleSiEsCorto()
     {
         AlJuego();

@@ -320,6 +320,8 @@ public class ControladorTouch : MonoBehaviour
 
             var fuEfX = 0f + fuerVelX*efectoBalon;
             var fuEfY = 0f + fuerVelY*efectoBalon;
+
+            rigidbody.AddRelativeForce(fuEfX, fuEfY, 0f);
         }
 
         renovarFuerzas += 1f*Time.deltaTime;
