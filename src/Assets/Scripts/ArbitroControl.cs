@@ -46,18 +46,18 @@ public class ArbitroControl : MonoBehaviour
         var puntoReferencia = GameObject.Find("PuntoReferencia");
         var portero = GameObject.Find("Portero");
 
-        var ejeX = Random.Range(0f, 12.54982f);
-        var ejeY = Random.Range(0f, 20.69084f) - 10.84542f;
+        var ejeZ = Random.Range(0f, 12.54982f);
+        var ejeX = Random.Range(0f, 20.69084f) - 10.84542f;
 
-        var instantiateObject = (GameObject) Instantiate(balon, new Vector3(ejeY, 1.089657f, ejeX), Quaternion.Euler(0, 0, 0));
+        var instantiateObject = (GameObject) Instantiate(balon, new Vector3(ejeX, 1.089657f, ejeZ), Quaternion.Euler(0, 0, 0));
         instantiateObject.transform.LookAt(puntoReferencia.transform);
 
-        if (ejeY > 0)
-            ejeY += ejeY/2;
+        if (ejeX > 0)
+            ejeX += ejeX/2;
         else
-            ejeY += ejeY/2;
+            ejeX += ejeX/2;
 
-        camaraPricipal.transform.position = new Vector3(ejeY, 3.88989f, ejeX - 8f);
+        camaraPricipal.transform.position = new Vector3(ejeX, 3.88989f, ejeZ - 8f);
         camaraPricipal.transform.rotation = Quaternion.Euler(0, 0, 0);
 
         camaraPricipal.transform.LookAt(puntoReferencia.transform);
