@@ -49,16 +49,13 @@ public class ArbitroControl : MonoBehaviour
         var ejeZ = Random.Range(0f, 12.54982f);
         var ejeX = Random.Range(0f, 20.69084f) - 10.84542f;
 
-        var instantiateObject = (GameObject) Instantiate(balon, new Vector3(ejeX, 1.089657f, ejeZ), Quaternion.Euler(0, 0, 0));
+        var instantiateObject = (GameObject) Instantiate(balon, new Vector3(ejeX, 1.089657f, ejeZ), Quaternion.identity);
         instantiateObject.transform.LookAt(puntoReferencia.transform);
 
-        if (ejeX > 0)
-            ejeX += ejeX/2;
-        else
-            ejeX += ejeX/2;
+        ejeX += ejeX/2;
 
         camaraPricipal.transform.position = new Vector3(ejeX, 3.88989f, ejeZ - 8f);
-        camaraPricipal.transform.rotation = Quaternion.Euler(0, 0, 0);
+        camaraPricipal.transform.rotation = Quaternion.identity;
 
         camaraPricipal.transform.LookAt(puntoReferencia.transform);
 
