@@ -98,8 +98,8 @@ public class ControladorRebotes : MonoBehaviour
                     arbitroControl.golesSeguidosPuntuacion = 0;
                 }
 
-                var invocarPunto30 = (GameObject) Instantiate(puntuacion50);
-                Destroy(invocarPunto30, 1f);
+                var invocarPunto50 = (GameObject) Instantiate(puntuacion50);
+                Destroy(invocarPunto50, 1f);
                 golMarcado = true;
             }
         }
