@@ -92,36 +92,36 @@ public class Portero : MonoBehaviour
 
     private void ActualizarAnimaciones()
     {
-        if (estadoActual == 0)
+        if (estadoActual == (int) estado.Quieto)
         {
             animation.Play("animacionQuieto");
             animation.wrapMode = WrapMode.Loop;
         }
-        else if (estadoActual == 1)
+        else if (estadoActual == (int) estado.LanzarseDerechaBajo)
         {
             animation.Play("animacionLanzarseDerechaBajo");
             animation.wrapMode = WrapMode.Once;
             estadoActual = (int) estado.EstadoNulo;
         }
-        else if (estadoActual == 2)
+        else if (estadoActual == (int) estado.LanzarseDerechaAlto)
         {
             animation.Play("animacionLanzarseDerechaAlto");
             animation.wrapMode = WrapMode.Once;
             estadoActual = (int) estado.EstadoNulo;
         }
-        else if (estadoActual == 3)
+        else if (estadoActual == (int) estado.LanzarseIzquierdaBajo)
         {
             animation.Play("animacionLanzarseIzquierdaBajo");
             animation.wrapMode = WrapMode.Once;
             estadoActual = (int) estado.EstadoNulo;
         }
-        else if (estadoActual == 4)
+        else if (estadoActual == (int) estado.LanzarseIzquierdaAlto)
         {
             animation.Play("animacionLanzarseIzquierdaAlto");
             animation.wrapMode = WrapMode.Once;
             estadoActual = (int) estado.EstadoNulo;
         }
-        else if (estadoActual == 5)
+        else if (estadoActual == (int) estado.ParadaFrontal)
         {
             animation.Play("animacionParadaFrontal");
             animation.wrapMode = WrapMode.Once;
