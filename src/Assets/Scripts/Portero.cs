@@ -77,15 +77,12 @@ public class Portero : MonoBehaviour
                 else if (direccion == 1)
                     estadoActual = (int) estado.LanzarseDerechaBajo;
             }
-            else if (lejania == 1 || lejania == 2)
+            else if (altura == 1)
             {
-                if (altura == 1)
-                {
-                    if (direccion == 0)
-                        estadoActual = (int) estado.LanzarseIzquierdaAlto;
-                    else if (direccion == 1)
-                        estadoActual = (int) estado.LanzarseDerechaAlto;
-                }
+                if (direccion == 0)
+                    estadoActual = (int) estado.LanzarseIzquierdaAlto;
+                else if (direccion == 1)
+                    estadoActual = (int) estado.LanzarseDerechaAlto;
             }
         }
     }
