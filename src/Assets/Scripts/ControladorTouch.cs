@@ -196,7 +196,7 @@ public class ControladorTouch : MonoBehaviour
 
     public void ReiniciarBalon()
     {
-        touchActivo = 0;
+        touchActivo = touchSinIniciar;
         fuerzaAplicada = false;
         controlRebotes = false;
         lanzamientoIniciado = false;
