@@ -263,7 +263,7 @@ public class ControladorTouch : MonoBehaviour
             fuerzaEnY = 0;
             fuerzaEnZ = 0;
 
-            fuerzaEnY = (Screen.height - -posTouchY)/Screen.height;
+            fuerzaEnY = (Screen.height + posTouchY)/Screen.height;
             fuerzaEnY = fuerzaEnY*3.1f;
 
             var sumarFuerzaY = 0f;
@@ -294,7 +294,7 @@ public class ControladorTouch : MonoBehaviour
                 fuerzaEnZ += 50;
             }
 
-            var fuerEnX = 00f;
+            var fuerEnX = 0f;
             var fuerEnY = 180f*fuerzaEnY + sumarFuerzaY;
             var fuerEnZ = 12000f + fuerzaEnZ;
 
@@ -318,8 +318,8 @@ public class ControladorTouch : MonoBehaviour
         {
             efectoBalon += 1.5f*Time.deltaTime;
 
-            var fuEfX = 0f + fuerVelX*efectoBalon;
-            var fuEfY = 0f + fuerVelY*efectoBalon;
+            var fuEfX = fuerVelX*efectoBalon;
+            var fuEfY = fuerVelY*efectoBalon;
 
             rigidbody.AddRelativeForce(fuEfX, fuEfY, 0f);
         }
